@@ -1077,7 +1077,12 @@ namespace DORLEDOR
         /// </summary>
         static void ZapiszDXF(string SciezkaDXF, string SciezkaTemplate)
         {
-
+            // A template, when given, is the start of the drawing: its layers, blocks and entities.
+            if (SciezkaTemplate.Trim() != "")
+            {
+                try { dxf = DxfDocument.Load(SciezkaTemplate); }
+                catch (Exception exc) { MessageBox.Show("Error reading template Path:" + SciezkaTemplate + " " + exc.ToString()); Environment.Exit(1); }
+            }
 
             //Dodajemy warstwy
             dxf.DrawingVariables.AUprec = 8;
@@ -1131,7 +1136,7 @@ namespace DORLEDOR
             {
                 foreach (Layer Lr in dxf.Layers)
                 {
-                    if (Lr.Name.ToUpper() == "Deflections")
+                    if (Lr.Name.ToUpper() == "DEFLECTIONS")
                     {
                         Lr3 = Lr;
                         break;
