@@ -2930,11 +2930,11 @@ namespace DORLEDOR
 
                 double dlvv1 = Math.Sqrt(vx1 * vx1 + vy1 * vy1 + vz1 * vz1);
 
-                // The label anchor is offset from the centre by the cross-product vector times R.
-                // It lies on the circle only when that vector has unit length.
-                vx1 = CR.XSr + vx1 * CR.R;
-                vy1 = CR.YSr + vy1 * CR.R;
-                vz1 = CR.ZSr + vz1 * CR.R;
+                // The label anchor is offset from the centre by the unit cross-product vector times
+                // R, so it lies on the circle.
+                vx1 = CR.XSr + vx1 / dlvv1 * CR.R;
+                vy1 = CR.YSr + vy1 / dlvv1 * CR.R;
+                vz1 = CR.ZSr + vz1 / dlvv1 * CR.R;
 
                 //Dodanie oznaczenia
                 if (DXFShowCircleDesc)
