@@ -3048,12 +3048,12 @@ namespace DORLEDOR
             //Zapis pliku 
             try
             {
-                // A failed save shows a message but the process still ends normally.
                 dxf.Save(SciezkaDXF, false);
             }
             catch
             {
                 MessageBox.Show("Error writing " + SciezkaDXF);
+                Environment.Exit(1);
             }
         }
 
