@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using netDxf.Blocks;
 using netDxf.Entities;
@@ -47,7 +48,12 @@ namespace netDxf
 
         internal static DxfDocument Read(string file)
         {
-            string[] lines = File.ReadAllLines(file);
+            // A file before AutoCAD 2007 holds its text in the drawing's code page, a later one in UTF-8.
+            byte[] bytes = File.ReadAllBytes(file);
+            string text;
+            try { text = new UTF8Encoding(false, true).GetString(bytes); }
+            catch (DecoderFallbackException) { text = Encoding.GetEncoding(28591).GetString(bytes); }
+            string[] lines = text.Split('\n');
             var records = new List<Record>();
             for (int i = 0; i + 1 < lines.Length; i += 2)
             {
@@ -71,7 +77,8 @@ namespace netDxf
                 else if (section == "BLOCKS" && rec.Type == "BLOCK")
                 {
                     block = new Block(rec.Value(2)) { Layer = doc.Layers.Get(rec.Value(8, "0")) };
-                    doc.Blocks.Items[block.Name] = block;
+                    // The blocks of the model and paper space layouts are not blocks of the drawing.
+                    if (!Regex.IsMatch(block.Name, @"^\*(Model|Paper)_Space", RegexOptions.IgnoreCase)) doc.Blocks.Items[block.Name] = block;
                 }
                 else if (rec.Type == "ENDBLK") block = null;
                 else if (section == "ENTITIES" || block != null)
