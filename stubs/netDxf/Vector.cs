@@ -6,8 +6,8 @@ namespace netDxf
     public struct Vector2
     {
         public Vector2(double x, double y) { X = x; Y = y; }
-        public double X { get; }
-        public double Y { get; }
+        internal double X { get; }
+        internal double Y { get; }
     }
 
     public struct Vector3

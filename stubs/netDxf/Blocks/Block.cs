@@ -9,7 +9,7 @@ namespace netDxf.Blocks
     public class Block
     {
         public Block(string name) { Name = name; }
-        public string Name { get; }
+        internal string Name { get; }
         public List<EntityObject> Entities { get; } = new List<EntityObject>();
         public Layer Layer { get; set; }
     }

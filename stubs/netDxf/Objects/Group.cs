@@ -8,7 +8,7 @@ namespace netDxf.Objects
     public class Group
     {
         public Group(string name) { Name = name; }
-        public string Name { get; }
+        internal string Name { get; }
         public List<EntityObject> Entities { get; } = new List<EntityObject>();
     }
 }
