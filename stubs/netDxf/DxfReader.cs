@@ -34,6 +34,9 @@ namespace netDxf
 
             internal Vector3 Point(int code) => new Vector3(Number(code), Number(code + 10), Number(code + 20));
 
+            /// <summary>The normal of a planar entity; (0, 0, 1) when the record has none.</summary>
+            internal Vector3 Normal => Value(210) != null ? Point(210) : new Vector3(0, 0, 1);
+
             internal AciColor Colour(string otherwise)
             {
                 AciColor color = AciColor.FromCadIndex(Math.Abs(short.Parse(Value(62, otherwise))));
@@ -88,7 +91,7 @@ namespace netDxf
                     if (e == null) continue;
                     e.Layer = doc.Layers.Get(rec.Value(8, "0"));
                     e.Color = rec.Colour("256");
-                    if (rec.Value(210) != null) e.Normal = rec.Point(210);
+                    e.Normal = rec.Normal;
                     if (e is Insert insert) inserts.Add(Tuple.Create(insert, rec.Value(2), owner));
                     owner.Add(e);
                 }
@@ -107,7 +110,7 @@ namespace netDxf
         static EntityObject Entity(List<Record> records, ref int r)
         {
             Record rec = records[r];
-            Vector3 normal = rec.Value(210) != null ? rec.Point(210) : new Vector3(0, 0, 1);
+            Vector3 normal = rec.Normal;
             switch (rec.Type)
             {
                 case "LINE":
