@@ -2762,10 +2762,10 @@ namespace DORLEDOR
                         double vz2 = 1;
                         // This builds a vector perpendicular to the flange axis A that lies in the
                         // vertical plane through A, with vz2 = 1. Check: Ax*vx2 + Ay*vy2 + Az =
-                        // vy2*(Ax²+Ay²)/Ay + Az = 0. The formula divides by Ay and by Ax²+Ay², so
-                        // an axis with Ay = 0 or a vertical axis gives non-finite values.
+                        // -Az*(Ax²+Ay²)/(Ax²+Ay²) + Az = 0. The formula divides by Ax²+Ay², so
+                        // a vertical axis gives non-finite values.
                         double vy2 = (-Az * Ay) / (Ax * Ax + Ay * Ay);
-                        double vx2 = Ax * vy2 / Ay;
+                        double vx2 = (-Az * Ax) / (Ax * Ax + Ay * Ay);
 
                         double dlvv1 = Math.Sqrt(vx2 * vx2 + vy2 * vy2 + vz2 * vz2);
                         vx2 = vx2 / dlvv1;

@@ -102,6 +102,15 @@ public class Program002Tests
         Assert.Equal(symbol, dxf.Model.SingleOrDefault(r => r.Type == "INSERT" && r[2]!.StartsWith("HSET"))?[2]);
     }
 
+    [Fact]
+    public void TheVerticalDeflectionSymbolStandsOnTheFaceOfAFlangeAlongX()
+    {
+        Dxf dxf = Draw(new[] { Flange(("BP.Y", "2000"), ("VDeflDl", "3")) });
+
+        // Axis (100, 0, 20): the symbol lies DiaRF/2 from TP, across the axis in its vertical plane.
+        Near.Equal(new[] { 1000 - 40 / Math.Sqrt(1.04), 2000, 500 + 200 / Math.Sqrt(1.04) }, dxf.Inserts("VSET").Single().World(10));
+    }
+
     [Theory]
     [InlineData("5", "0.5", "ARF from design brg. 28.65%%D")]
     [InlineData("0", "0.5", "AFF from design brg. 28.65%%D")]
