@@ -122,20 +122,21 @@ namespace DORLEDOR
 
         /// <summary>
         /// Converts a colour setting into an AciColor. A leading 'T' means true colour: the rest is
-        /// parsed as a short and used as an ARGB integer, for example "T255" gives FromArgb(255),
-        /// which has blue 255. Anything else is an ACI index. Text that does not parse as a short
-        /// falls back to index 1. An empty string throws, because DxfKolor[0] is read first.
+        /// parsed as an int and used as an ARGB integer, for example "T255" gives FromArgb(255),
+        /// which has blue 255. Anything else is an ACI index, parsed as a short. Text that does not
+        /// parse falls back to index 1. An empty string throws, because DxfKolor[0] is read first.
         /// </summary>
         static AciColor DajKolor (string  DxfKolor)
         {
             AciColor kolor = new AciColor();
             string strtmp = "";
             short shorttmp = 0;
+            int inttmp = 0;
             if (DxfKolor[0] == 'T')
             {
                 strtmp = DxfKolor.Substring(1);
                 kolor.UseTrueColor = true;
-                if (!short.TryParse(strtmp, out shorttmp))
+                if (!int.TryParse(strtmp, out inttmp))
                 {
                     kolor.UseTrueColor = false;
                     shorttmp = 1;
@@ -143,7 +144,7 @@ namespace DORLEDOR
                 }
                 else
                 {
-                    kolor.FromColor(System.Drawing.Color.FromArgb(shorttmp));
+                    kolor.FromColor(System.Drawing.Color.FromArgb(inttmp));
                 }
             }
             else
