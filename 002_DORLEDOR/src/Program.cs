@@ -88,7 +88,6 @@ namespace DORLEDOR
             try
             {
                 Xml.Load(SciezkaXml);
-                Punkt TP = new Punkt();
                 // Every attribute is required. A missing one throws, shows the error message and
                 // exits with code 1.
                 Sciezka = (Xml.DocumentElement.Attributes["Path"].InnerText);//input file
@@ -2159,8 +2158,6 @@ namespace DORLEDOR
             //Dodanie oznaczeń i strzałek na warstwie TPDATA
             foreach (Flange Fl in LstFl)
             {
-                AciColor KolorO = AciColor.Red;
-
                 // The arguments are passed as (Y, X), so the result is measured from +Y toward +X,
                 // clockwise in plan. Examples: BP due +X of TP gives PI/2, and due -Y gives PI.
                 // Azymut > PI (a westward-pointing axis) moves the data box later in this loop.
@@ -2217,11 +2214,6 @@ namespace DORLEDOR
 
                 if (Fl.PokazHzVDefl)
                 {
-                    double ABx = Fl.BP.X - Fl.TP.X;
-                    double ABy = Fl.BP.Y - Fl.TP.Y;
-                    double ABz = 0.0;
-                    Normalizuj(ref ABx, ref ABy, ref ABz,1);
-
                     // With Hz/V display the arrow lies flat and turns to the plan azimuth (360
                     // minus the clockwise degrees). Otherwise it stands in the XZ plane and points
                     // down when BP is below TP.
