@@ -2280,24 +2280,24 @@ namespace DORLEDOR
                     dxf.AddEntity(logo1);
                 }
 
-               //X_DESIGN  BX + 509.31, by, bz + 26.25 
-                Text TXDesign = new Text("", new netDxf.Vector3(Bx + 509.31, By, Bz + 26.25 + 700), 15);
+               //Z_DESIGN  BX + 509.31, by, bz + 26.25 
+                Text TZDesign = new Text("", new netDxf.Vector3(Bx + 509.31, By, Bz + 26.25 + 700), 15);
                 // The bottom row of the box (labelled "Z") shows TP.Z, and the top row (labelled
-                // "X") shows TP.X. Go by the rows, not the variable names. A "+" is added only for
-                // values above 0. F0 rounds, so 0.4 prints "0".
+                // "X") shows TP.X. A "+" is added only for values above 0. F0 rounds, so 0.4
+                // prints "0".
                 if (Fl.TP.Z > 0)
                 {
-                    TXDesign.Value = "+" + FloatToStrFlangeFlagXYZ(Fl.TP.Z);
+                    TZDesign.Value = "+" + FloatToStrFlangeFlagXYZ(Fl.TP.Z);
                 }
                 else
                 {
-                    TXDesign.Value = FloatToStrFlangeFlagXYZ(Fl.TP.Z);
+                    TZDesign.Value = FloatToStrFlangeFlagXYZ(Fl.TP.Z);
                 }
-                TXDesign.Alignment = TextAlignment.TopRight;
+                TZDesign.Alignment = TextAlignment.TopRight;
 
-                TXDesign.Layer = Lr2;
-                TXDesign.Normal = Norm2;
-                dxf.AddEntity(TXDesign);
+                TZDesign.Layer = Lr2;
+                TZDesign.Normal = Norm2;
+                dxf.AddEntity(TZDesign);
 
                 //Y_DESIGN  BX + 509.31, by, bz + 63.75 
                 Text TYDesign = new Text("", new netDxf.Vector3(Bx + 509.31, By, Bz + 63.75 + 700), 15);
@@ -2316,22 +2316,22 @@ namespace DORLEDOR
                 TYDesign.Normal = Norm2;
                 dxf.AddEntity(TYDesign);
 
-                //Z_DESIGN  BX + 509.31, by, bz + 101.25 
-                Text TZDesign = new Text("", new netDxf.Vector3(Bx + 509.31, By, Bz + 101.25 + 700), 15);
+                //X_DESIGN  BX + 509.31, by, bz + 101.25 
+                Text TXDesign = new Text("", new netDxf.Vector3(Bx + 509.31, By, Bz + 101.25 + 700), 15);
                 if (Fl.TP.X > 0)
                 {
-                    TZDesign.Value ="+" + FloatToStrFlangeFlagXYZ(Fl.TP.X);
+                    TXDesign.Value ="+" + FloatToStrFlangeFlagXYZ(Fl.TP.X);
                 }
                 else
                 {
-                    TZDesign.Value = FloatToStrFlangeFlagXYZ(Fl.TP.X);
+                    TXDesign.Value = FloatToStrFlangeFlagXYZ(Fl.TP.X);
                 }
-                TZDesign.Alignment = TextAlignment.TopRight;
+                TXDesign.Alignment = TextAlignment.TopRight;
 
-                TZDesign.Alignment = TextAlignment.TopRight;
-                TZDesign.Layer = Lr2;
-                TZDesign.Normal = Norm2;
-                dxf.AddEntity(TZDesign);
+                TXDesign.Alignment = TextAlignment.TopRight;
+                TXDesign.Layer = Lr2;
+                TXDesign.Normal = Norm2;
+                dxf.AddEntity(TXDesign);
 
                 //IDTEXT //BX + 6.75, by, bz + 138.7 
                 Text TIDTEXT = new Text(Fl.Nazwa, new netDxf.Vector3(Bx + 6.75 , By, Bz + 138.7 + 700), 15);
