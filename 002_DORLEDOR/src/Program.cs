@@ -2311,7 +2311,6 @@ namespace DORLEDOR
                 }
                 TYDesign.Alignment = TextAlignment.TopRight;
 
-                TYDesign.Alignment = TextAlignment.TopRight;
                 TYDesign.Layer = Lr2;
                 TYDesign.Normal = Norm2;
                 dxf.AddEntity(TYDesign);
@@ -2328,7 +2327,6 @@ namespace DORLEDOR
                 }
                 TXDesign.Alignment = TextAlignment.TopRight;
 
-                TXDesign.Alignment = TextAlignment.TopRight;
                 TXDesign.Layer = Lr2;
                 TXDesign.Normal = Norm2;
                 dxf.AddEntity(TXDesign);
