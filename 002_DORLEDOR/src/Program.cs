@@ -639,18 +639,18 @@ namespace DORLEDOR
                 double Yg1 = Y1 + wyn * DlStrzalki;
                 double Zg1 = Z1 + wzn * DlStrzalki;
 
-                double DlugoscW3D = Math.Sqrt(Math.Pow(X2 - X1, 2) + Math.Pow(Y2 - Y1, 2));
+                double DlugoscWXY = Math.Sqrt(Math.Pow(X2 - X1, 2) + Math.Pow(Y2 - Y1, 2));
 
                 // wyznaczamy wektor prostopadły i "obrót" strzałki
                 double Bx;
                 double By;
                 double Bz;
 
-                // DlugoscW3D is the plan (XY) length only, so this ratio is sin of the angle from
+                // DlugoscWXY is the plan length, so this ratio is sin of the angle from
                 // vertical. Values above 1e-5 mean the segment is not vertical. Vertical segments
                 // take the fixed branch, because WektorProstopadlyIPionowy has no defined result
                 // for a vertical vector.
-                if (Math.Abs(Math.Asin(DlugoscW3D / DlugoscW)) > 0.00001)
+                if (Math.Abs(Math.Asin(DlugoscWXY / DlugoscW)) > 0.00001)
                 {
                     Bx = (Y1 - Y2);
                     By = -(X1 - X2);
@@ -683,7 +683,7 @@ namespace DORLEDOR
                 double Way;
                 double Waz;
 
-                if (Math.Abs(Math.Asin(DlugoscW3D / DlugoscW)) > 0.00001)
+                if (Math.Abs(Math.Asin(DlugoscWXY / DlugoscW)) > 0.00001)
                 {
                     //Azymut do góry
                     
@@ -742,7 +742,7 @@ namespace DORLEDOR
                     double Way1;
                     double Waz1;
                     
-                    if (Math.Abs(Math.Asin(DlugoscW3D / DlugoscW)) > 0.00001)
+                    if (Math.Abs(Math.Asin(DlugoscWXY / DlugoscW)) > 0.00001)
                     {
                         WektorProstopadlyIPionowy(wx, wy, wz, out Wax1, out Way1, out Waz1);
                         
@@ -842,7 +842,7 @@ namespace DORLEDOR
                     double Wax2;
                     double Way2;
                     double Waz2;
-                    if (Math.Abs(Math.Asin(DlugoscW3D / DlugoscW)) > 0.00001)
+                    if (Math.Abs(Math.Asin(DlugoscWXY / DlugoscW)) > 0.00001)
                     {
                         //Wyznacz kąt odchylenia do góry od xy
                         WektorProstopadlyIPionowy(X2 - X1, Y2 - Y1, Z2 - Z1, out Wax2, out Way2, out Waz2);
@@ -873,16 +873,16 @@ namespace DORLEDOR
                                 // Aza is the angle between the horizontal arrow and the viewing
                                 // diagonal for ViewFrom. Under 90° the text is turned 180° and
                                 // right-aligned, so it is not read upside down from that view.
-                                Aza = Math.Acos((wx * 1 + wy * 1) / ((DlugoscW3D) * (Math.Sqrt(2))));
+                                Aza = Math.Acos((wx * 1 + wy * 1) / ((DlugoscWXY) * (Math.Sqrt(2))));
                                 break;
                             case 2:
-                                Aza = Math.Acos((wx * 1 + wy * -1) / ((DlugoscW3D) * (Math.Sqrt(2))));
+                                Aza = Math.Acos((wx * 1 + wy * -1) / ((DlugoscWXY) * (Math.Sqrt(2))));
                                 break;
                             case 3:
-                                Aza = Math.Acos((wx * -1 + wy * -1) / ((DlugoscW3D) * (Math.Sqrt(2))));
+                                Aza = Math.Acos((wx * -1 + wy * -1) / ((DlugoscWXY) * (Math.Sqrt(2))));
                                 break;
                             case 4:
-                                Aza = Math.Acos((wx * -1 + wy * 1) / ((DlugoscW3D) * (Math.Sqrt(2))));
+                                Aza = Math.Acos((wx * -1 + wy * 1) / ((DlugoscWXY) * (Math.Sqrt(2))));
                                 break;
                         }
 
