@@ -128,18 +128,15 @@ namespace DORLEDOR
         static AciColor DajKolor (string  DxfKolor)
         {
             AciColor kolor = new AciColor();
-            string strtmp = "";
             short shorttmp = 0;
             int inttmp = 0;
             if (DxfKolor[0] == 'T')
             {
-                strtmp = DxfKolor.Substring(1);
                 kolor.UseTrueColor = true;
-                if (!int.TryParse(strtmp, out inttmp))
+                if (!int.TryParse(DxfKolor.Substring(1), out inttmp))
                 {
                     kolor.UseTrueColor = false;
-                    shorttmp = 1;
-                    kolor.Index = shorttmp;
+                    kolor.Index = 1;
                 }
                 else
                 {
@@ -312,7 +309,7 @@ namespace DORLEDOR
 
         /// <summary>
         /// Cross product v × u, written into xOut/yOut/zOut. Example: (1,0,0) × (0,1,0) gives
-        /// (0,0,1). The returned sum of the components is not used by any caller shown here.
+        /// (0,0,1). The returned sum of the components is not used by any caller.
         /// </summary>
         static double IlKart(double v1, double v2, double v3, double u1, double u2, double u3, ref double xOut, ref double yOut, ref double zOut)
         {
@@ -863,7 +860,7 @@ namespace DORLEDOR
                     if ((Z2 - Z1) == 0.0)
                     {
                         double Azymut = az(Y1, X1, Y2, X2);
-                        double Fiwpoziomie = 2 * Math.PI - Azymut; ;
+                        double Fiwpoziomie = 2 * Math.PI - Azymut;
                         Txt.Rotation = Fiwpoziomie * 180.0 / Math.PI;
                         //Azymut strzałki
                         double Aza = 0;
@@ -2546,8 +2543,7 @@ namespace DORLEDOR
 
 
                         //BH3
-                        string s1 = (@"View on TP Arrow");
-                        Text BHHT3 = new Text(s1, new netDxf.Vector3(Bx + dz1, By + dz2 - 160, Bz), 15);
+                        Text BHHT3 = new Text("View on TP Arrow", new netDxf.Vector3(Bx + dz1, By + dz2 - 160, Bz), 15);
                         BHHT3.Alignment = TextAlignment.MiddleCenter;
                         BHHT3.Layer = Lr2;
                         if (Math.Abs(Fl.OPCRCorr) < minBoltCorr) BHHT3.Color = AciColor.Green;
@@ -2557,8 +2553,7 @@ namespace DORLEDOR
                         //BH4
                         if (Fl.BoltSquare == 1)
                         {
-                            string s2 = (@"ONE BOLT SQUARE");
-                            Text BHHT4 = new Text(s2, new netDxf.Vector3(Bx + dz1, By + dz2 + 200, Bz), 15);
+                            Text BHHT4 = new Text("ONE BOLT SQUARE", new netDxf.Vector3(Bx + dz1, By + dz2 + 200, Bz), 15);
                             BHHT4.Alignment = TextAlignment.MiddleCenter;
                             BHHT4.Layer = Lr2;
                             if (Math.Abs(Fl.OPCRCorr) < minBoltCorr) BHHT4.Color = AciColor.Green;
@@ -2641,8 +2636,7 @@ namespace DORLEDOR
 
 
                         //BH3
-                        string s1 = (@"View on TP Arrow");
-                        Text BHHT3 = new Text(s1, new netDxf.Vector3(Bx + dz1, By -160, Bz + dz2), 15);
+                        Text BHHT3 = new Text("View on TP Arrow", new netDxf.Vector3(Bx + dz1, By -160, Bz + dz2), 15);
                         BHHT3.Alignment = TextAlignment.MiddleCenter;
                         BHHT3.Layer = Lr2;
                         if (Math.Abs(Fl.OPCRCorr) < minBoltCorr) BHHT3.Color = AciColor.Green;
@@ -2652,8 +2646,7 @@ namespace DORLEDOR
                         //BH4
                         if (Fl.BoltSquare == 1)
                         {
-                            string s2 = (@"ONE BOLT SQUARE");
-                            Text BHHT4 = new Text(s2, new netDxf.Vector3(Bx + dz1, By + 200, Bz + dz2), 15);
+                            Text BHHT4 = new Text("ONE BOLT SQUARE", new netDxf.Vector3(Bx + dz1, By + 200, Bz + dz2), 15);
                             BHHT4.Alignment = TextAlignment.MiddleCenter;
                             BHHT4.Layer = Lr2;
                             if (Math.Abs(Fl.OPCRCorr) < minBoltCorr) BHHT4.Color = AciColor.Green;
